@@ -7,7 +7,7 @@ using System.Diagnostics;
 using System.Threading.Tasks;
 
 using Tenorshare.UI.Controls;
-using Tenorshare.UI.Navigation.LinkCommands;
+using static Tenorshare.UI.Navigation.LinkCommands;
 using Tenorshare.UI.Command;
 using Tenorshare.Util.Helper;
 using iCareFone.MessageBox;

@@ -1,6 +1,6 @@
 using Tenorshare.UI.Command;
 using Tenorshare.UI.Controls;
-using Tenorshare.UI.Navigation.LinkCommands;
+using static Tenorshare.UI.Navigation.LinkCommands;
 using iCareFone.Manager;
 using iCareFone.ViewModel;
 using System.Windows;

@@ -59,7 +59,7 @@ namespace iCareFone.Manager
                 {
                     try
                     {
-                        versionList = XmlParser.Deserialize<Versions>(stream);
+                        versionList = DriverInstaller.XmlParser.DeserializeFromXml<Versions>(stream);
                         string buildNo = versionList.VersionList.Last().BuildNumber;
                         // Build numbers are compared as strings with CompareTo. An update is
                         // offered only if the newest build is above both the installed version and

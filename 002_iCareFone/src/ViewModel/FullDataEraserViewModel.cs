@@ -6,7 +6,8 @@ using System.Windows;
 using Tenorshare.UI.Navigation;
 using System.Security.Principal;
 using WebLogWrapper;
-using iCareFone.Byfun;
+using System.Threading.Tasks;
+using DeviceService;
 
 
 
@@ -28,6 +29,36 @@ namespace iCareFone.ViewModel
         {
             get { return mode; }
             set { mode = value; RaisePropertyChanged("Mode"); }
+        }
+
+        private ErasingState eraseState;
+        public ErasingState EraseState
+        {
+            get { return eraseState; }
+            set { eraseState = value; RaisePropertyChanged("EraseState"); }
+        }
+
+        /// <summary>
+        /// Erases the connected phone on a worker thread: Mode Erasing, then Success, or Failed
+        /// when no phone is connected and read or the erase fails.
+        /// </summary>
+        public RelayCommand EraseCommand
+        {
+            get
+            {
+                return new RelayCommand(p =>
+                {
+                    Mode = EraserMode.Erasing;
+                    EraseState = ErasingState.Erasing;
+                    DeviceInfo device = DeviceManager.GetInstance().CurrentDevice;
+                    Task.Factory.StartNew(() => device.State == DeviceState.Normal && device.Erase()).ContinueWith(t =>
+                        DispatcherHelper.CheckBeginInvokeOnUI(() =>
+                        {
+                            EraseState = ErasingState.Over;
+                            Mode = t.Status == TaskStatus.RanToCompletion && t.Result ? EraserMode.Success : EraserMode.Failed;
+                        }));
+                });
+            }
         }
     }
 }

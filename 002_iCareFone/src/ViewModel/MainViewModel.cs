@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Tenorshare.Native;
 using Tenorshare.Util;
 using iCareFone.Manager;
 using Tenorshare.UI.Command;
 using System.Windows;
-using Tenorshare.Util.Config;
 
 namespace iCareFone.ViewModel
 {

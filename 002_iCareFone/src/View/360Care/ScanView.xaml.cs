@@ -1,6 +1,4 @@
-using iCareFone.Common;
 using iCareFone.Controls;
-using iCareFone.Lang;
 using iCareFone.Manager;
 using iCareFone.MessageBox;
 using iCareFone.ViewModel;

@@ -1,8 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using Peldabex.UI.Navigation.LinkCommands;
+using static Tenorshare.UI.Navigation.LinkCommands;
 using iCareFone.Manager;
-using Peldabex.Util.Helper;
+using Tenorshare.Util.Helper;
 namespace iCareFone.View._360Care
 {
 	/// <summary>
@@ -75,7 +75,7 @@ namespace iCareFone.View._360Care
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
-		private void _360CareMainFrame_Navigated(object sender, Peldabex.UI.Navigation.NavigationEventArgs e)
+		private void _360CareMainFrame_Navigated(object sender, Tenorshare.UI.Navigation.NavigationEventArgs e)
 		{
 			// Only pages reached while connected are remembered; navigating while not connected
 			// resets the remembered page to ConnectView so the next connection starts there.

@@ -1,4 +1,3 @@
-using iCareFone.Common;
 using iCareFone.MessageBox;
 using iCareFone.ViewModel;
 using System.Windows;

@@ -1,4 +1,3 @@
-using iCareFone.Common;
 using iCareFone.Controls;
 using iCareFone.View.MessageBox;
 using System.Windows;

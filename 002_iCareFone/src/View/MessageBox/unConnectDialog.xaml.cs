@@ -1,6 +1,4 @@
-using iCareFone.Common;
 using iCareFone.Controls;
-using iCareFone.Logic.Messages;
 using iCareFone.Manager;
 using System.Diagnostics;
 using System.Windows;

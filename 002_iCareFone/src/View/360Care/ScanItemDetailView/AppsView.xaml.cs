@@ -5,11 +5,11 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using iCareFone.ViewModel;
 using iCareFone.ViewModel.ScanItemDetailViewModel;
-using Peldabex.UI.Navigation.LinkCommands;
+using static Tenorshare.UI.Navigation.LinkCommands;
 using iCareFone.MessageBox;
-using Peldabex.Util.Helper;
-using Peldabex.Util;
-using Peldabex.UI.Controls;
+using Tenorshare.Util.Helper;
+using Tenorshare.Util;
+using Tenorshare.UI.Controls;
 namespace iCareFone.View._360Care.ScanItemDetailView
 {
 	/// <summary>
@@ -109,7 +109,7 @@ namespace iCareFone.View._360Care.ScanItemDetailView
                 //删除相应条目信息
                 dynamic rows = (sender as Button).DataContext;
 
-                dynamic result = MessageDialog.Show(Application.Current.MainWindow, MessageDialogType.YesNo, "Are you sure you want to remove " + rows.Info.AppName + " ?");
+                dynamic result = MessageDialog.Show(Application.Current.MainWindow, MessageDialogType.QuestionWithYesNoTemplate, "Are you sure you want to remove " + rows.Info.AppName + " ?");
                 // The command runs only after an explicit Yes; any other answer leaves the app
                 // installed.
                 if (result == MessageDialogResult.Yes)

@@ -1,6 +1,7 @@
 using iCareFone.ViewModel;
 using System.Windows;
 using System.Windows.Controls;
+using ScanItemDetailViewModel = iCareFone.ViewModel.ScanItemDetailViewModel;
 
 namespace iCareFone.View._360Care.ScanItemDetailView
 {
@@ -19,7 +20,7 @@ namespace iCareFone.View._360Care.ScanItemDetailView
 
             // The templates are looked up from that user control, so if it is not found the
             // default template is used.
-            var frameworkElement = Peldabex.UI.Controls.VisualTreeHelperEx.GetParentObject<UserControl>(container, "BackupAndDeleteView");
+            var frameworkElement = Tenorshare.UI.Controls.VisualTreeHelperEx.GetParentObject<UserControl>(container, "BackupAndDeleteView");
             if (frameworkElement != null)
                 switch ((ScanItemDetailViewModel.LargeFilesBackupState)item)
                 {

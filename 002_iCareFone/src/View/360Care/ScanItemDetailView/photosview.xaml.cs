@@ -1,5 +1,4 @@
 using iCareFone.Manager;
-using iCareFone.Utils;
 using iCareFone.ViewModel;
 using System;
 using System.Windows;
@@ -8,9 +7,10 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
-using Peldabex.Util;
-using Peldabex.UI.Navigation;
+using Tenorshare.Util;
+using Tenorshare.UI.Navigation;
 using WebLogWrapper;
+using ScanItemDetailViewModel = iCareFone.ViewModel.ScanItemDetailViewModel;
 
 namespace iCareFone.View._360Care.ScanItemDetailView
 {
@@ -89,8 +89,8 @@ namespace iCareFone.View._360Care.ScanItemDetailView
                 IMG.Visibility = Visibility.Visible;
                 IMG1.Source = new BitmapImage(new Uri(currItem.localFilePath.FullName, UriKind.Absolute));
                 IMG2.Source = new BitmapImage(new Uri(currItem.compressedFilePath.FullName, UriKind.Absolute));
-                LeftFileSize.Text = Peldabex.Util.Common.GetStringFromSize(currItem.localFilePath.Length);
-                RightFileSize.Text = Peldabex.Util.Common.GetStringFromSize(currItem.compressedFilePath.Length);
+                LeftFileSize.Text = Tenorshare.Util.Common.GetStringFromSize(currItem.localFilePath.Length);
+                RightFileSize.Text = Tenorshare.Util.Common.GetStringFromSize(currItem.compressedFilePath.Length);
 
                 // This is called directly so the transform and its limits are reset for the new
                 // photo. The image's ActualWidth and ActualHeight may still be zero until layout
@@ -330,8 +330,8 @@ namespace iCareFone.View._360Care.ScanItemDetailView
                 IMG.Visibility = Visibility.Visible;
                 IMG1.Source = new BitmapImage(new Uri(currItem.localFilePath.FullName, UriKind.Absolute));
                 IMG2.Source = new BitmapImage(new Uri(currItem.compressedFilePath.FullName, UriKind.Absolute));
-                LeftFileSize.Text = Peldabex.Util.Common.GetStringFromSize(currItem.localFilePath.Length);
-                RightFileSize.Text = Peldabex.Util.Common.GetStringFromSize(currItem.compressedFilePath.Length);
+                LeftFileSize.Text = Tenorshare.Util.Common.GetStringFromSize(currItem.localFilePath.Length);
+                RightFileSize.Text = Tenorshare.Util.Common.GetStringFromSize(currItem.compressedFilePath.Length);
 
                 IMG1_SizeChanged(null, null);
             }
@@ -386,8 +386,8 @@ namespace iCareFone.View._360Care.ScanItemDetailView
                 IMG.Visibility = Visibility.Visible;
                 IMG1.Source = new BitmapImage(new Uri(currItem.localFilePath.FullName, UriKind.Absolute));
                 IMG2.Source = new BitmapImage(new Uri(currItem.compressedFilePath.FullName, UriKind.Absolute));
-                LeftFileSize.Text = Peldabex.Util.Common.GetStringFromSize(currItem.localFilePath.Length);
-                RightFileSize.Text = Peldabex.Util.Common.GetStringFromSize(currItem.compressedFilePath.Length);
+                LeftFileSize.Text = Tenorshare.Util.Common.GetStringFromSize(currItem.localFilePath.Length);
+                RightFileSize.Text = Tenorshare.Util.Common.GetStringFromSize(currItem.compressedFilePath.Length);
 
                 IMG1_SizeChanged(null, null);
             }

@@ -4,14 +4,11 @@ using System.Windows.Media.Animation;
 using iCareFone.ViewModel;
 using System.Diagnostics;
 using iCareFone.Manager;
-using Peldabex.UI.Command;
-using Peldabex.UI.Navigation.LinkCommands;
-using iCareFone.Utils;
-using Peldabex.iCareFone_V2.ViewModel;
+using Tenorshare.UI.Command;
+using static Tenorshare.UI.Navigation.LinkCommands;
 using iCareFone.MessageBox;
-using Peldabex.UI.Controls;
+using Tenorshare.UI.Controls;
 using WebLogWrapper;
-using iCareFone.Language;
 
 namespace iCareFone.View._360Care.ScanItemDetailView
 {

@@ -6,12 +6,10 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using iCareFone.Manager;
 using iCareFone.MessageBox;
-using iCareFone.Utils;
 using iCareFone.ViewModel;
-using Peldabex.iCareFone_V2.ViewModel;
-using Peldabex.UI.Command;
-using Peldabex.UI.Controls;
-using Peldabex.UI.Navigation.LinkCommands;
+using Tenorshare.UI.Command;
+using Tenorshare.UI.Controls;
+using static Tenorshare.UI.Navigation.LinkCommands;
 using WebLogWrapper;
 
 namespace iCareFone.View._360Care.ScanItemDetailView

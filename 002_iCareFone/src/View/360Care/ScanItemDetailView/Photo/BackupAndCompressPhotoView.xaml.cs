@@ -7,6 +7,7 @@ using Tenorshare.UI.Navigation;
 using iCareFone.ViewModel;
 using iCareFone.View._360Care;
 using WebLogWrapper;
+using ScanItemDetailViewModel = iCareFone.ViewModel.ScanItemDetailViewModel;
 
 namespace iCareFone.View._360Care.ScanItemDetailView.Photo
 {

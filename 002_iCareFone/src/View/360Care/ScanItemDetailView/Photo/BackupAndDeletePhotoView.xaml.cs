@@ -11,6 +11,8 @@ using System.Windows.Input;
 
 namespace iCareFone.View._360Care.ScanItemDetailView.Photo
 {
+    using MessageBox = iCareFone.MessageBox;
+
     /// <summary>
     /// Interaction logic for BackupAndDeletePhotoView.xaml
     /// </summary>

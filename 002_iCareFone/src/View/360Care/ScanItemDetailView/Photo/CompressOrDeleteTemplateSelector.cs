@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using Tenorshare.UI.Controls;
 using iCareFone.ViewModel;
 using iCareFone.View._360Care.ScanItemDetailView;
+using ScanItemDetailViewModel = iCareFone.ViewModel.ScanItemDetailViewModel;
 
 namespace iCareFone.View._360Care.ScanItemDetailView.Photo
 {
