@@ -441,21 +441,16 @@ namespace iCareFone
                 // a\nProblem: b".
                 string msg = "Email: " + info.ReportEmail + "\nProblem: " + info.ReportProblem;
                 //修改编码,否则报错
-                byte[] proversion = Encoding.UTF8.GetBytes("iCareFone Cleaner");
+                // Each string ends in NUL and stays pinned until the call returns.
+                byte[] proversion = Encoding.UTF8.GetBytes("iCareFone Cleaner\0");
                 GCHandle handle = GCHandle.Alloc(proversion, GCHandleType.Pinned);
                 IntPtr ptr = handle.AddrOfPinnedObject();
-                if (handle.IsAllocated)
-                    handle.Free();
-                byte[] data = Encoding.UTF8.GetBytes(msg);
+                byte[] data = Encoding.UTF8.GetBytes(msg + "\0");
                 GCHandle handle1 = GCHandle.Alloc(data, GCHandleType.Pinned);
                 IntPtr ptr1 = handle1.AddrOfPinnedObject();
-                if (handle1.IsAllocated)
-                    handle1.Free();
-                byte[] postAddress = Encoding.UTF8.GetBytes(info.ReportEmail);
+                byte[] postAddress = Encoding.UTF8.GetBytes(info.ReportEmail + "\0");
                 GCHandle handle2 = GCHandle.Alloc(postAddress, GCHandleType.Pinned);
                 IntPtr ptr2 = handle2.AddrOfPinnedObject();
-                if (handle2.IsAllocated)
-                    handle2.Free();
                 try
                 {
                     // Arguments in order: product name bytes, sender email bytes, message bytes,
@@ -472,6 +467,12 @@ namespace iCareFone
                 }
                 catch (Exception)
                 {
+                }
+                finally
+                {
+                    handle.Free();
+                    handle1.Free();
+                    handle2.Free();
                 }
             });
             return 0;

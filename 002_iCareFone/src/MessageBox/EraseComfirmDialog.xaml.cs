@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Tenorshare.UI.Controls;
 using Tenorshare.UI.Command;
+using iCareFone.ViewModel;
 
 namespace iCareFone.MessageBox
 {
@@ -29,7 +30,8 @@ namespace iCareFone.MessageBox
             // does not trim, so capitals or spaces do not match.
             if (this.ConfirmBox.Text == "delete")
             {
-                
+                this.Close();
+                ViewModelLocator.GetInstance().DataEraser.EraseCommand.Execute(null);
             }
         }
         private void btn_Cancel_Click(object sender, RoutedEventArgs e)

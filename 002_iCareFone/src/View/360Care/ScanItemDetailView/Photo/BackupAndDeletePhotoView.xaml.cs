@@ -8,6 +8,7 @@ using System.Windows.Automation.Peers;
 using Tenorshare.UI.Command;
 using System.Windows.Media;
 using System.Windows.Input;
+using ScanItemDetailViewModel = iCareFone.ViewModel.ScanItemDetailViewModel;
 
 namespace iCareFone.View._360Care.ScanItemDetailView.Photo
 {
@@ -215,6 +216,22 @@ namespace iCareFone.View._360Care.ScanItemDetailView.Photo
 
             _scp.ReleaseMouseCapture();
 
+        }
+
+        /// <summary>
+        /// Keeps each photo's IsSelected in step with the list's selection, which also holds the
+        /// photos that have no container.
+        /// </summary>
+        private void PART_PhotoList_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            foreach (ScanItemDetailViewModel.PhotosSelectedItem item in e.RemovedItems)
+            {
+                item.IsSelected = false;
+            }
+            foreach (ScanItemDetailViewModel.PhotosSelectedItem item in e.AddedItems)
+            {
+                item.IsSelected = true;
+            }
         }
 
         private void cb_selectAll_Click(object sender, RoutedEventArgs e)
