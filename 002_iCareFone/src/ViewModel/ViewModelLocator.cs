@@ -91,13 +91,8 @@ namespace iCareFone.ViewModel
             {
                 return true;
             }
-            OpenRegisterFlyout();
-            return false;
-        }
-
-        private static void OpenRegisterFlyout()
-        {
             ((MainWindow)Application.Current.MainWindow).OpenFlyout("registerFlyout");
+            return false;
         }
     }
 }
