@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DeviceService;
+using Tenorshare.Util.Helper;
 
 namespace iCareFone.Manager
 {
@@ -91,12 +92,17 @@ namespace iCareFone.Manager
             return productType;
         }
 
+        /// <summary>
+        /// Each change is raised on the UI thread, in order, so that a handler finds CurrentDevice
+        /// in the state it is told of.
+        /// </summary>
         private void Watcher_StateChanged(DeviceInfo info)
         {
-            SetCurrentDevice(info);
+            DispatcherHelper.CheckBeginInvokeOnUI(() => SetCurrentDevice(info));
             if (info.State == DeviceState.Connected && info.ReadDevice())
             {
-                SetCurrentDevice(new DeviceInfo() { State = DeviceState.Activity, Device = info.Device });
+                DeviceInfo read = new DeviceInfo() { State = DeviceState.Activity, Device = info.Device };
+                DispatcherHelper.CheckBeginInvokeOnUI(() => SetCurrentDevice(read));
             }
         }
 
