@@ -55,10 +55,13 @@ namespace Tests
         public static void WriteDeviceXml()
         {
             Device device = new Device() { DeviceName = "Test Phone", ProductType = "iPhone7,2", ProductVersion = "10.0", SerialNumber = "SN1", TotalDiskCapacity = 64L << 30 };
-            using (FileStream stream = File.Create(Path.Combine(Root, "Device.xml")))
+            // Written aside and moved in, so that the phone is never seen half written.
+            string written = Path.Combine(Root, "Device.tmp");
+            using (FileStream stream = File.Create(written))
             {
                 new XmlSerializer(typeof(Device)).Serialize(stream, device);
             }
+            File.Move(written, Path.Combine(Root, "Device.xml"));
         }
 
         public static string Local(string phonePath)
