@@ -52,9 +52,10 @@ namespace iCareFone.View._360Care
 		/// </summary>
 		private void SetView()
 		{
-			// Connected restores the last remembered page; an empty value means nothing has been
-			// shown yet, so ConnectView is the start page.
-			if (DeviceManager.GetInstance().CurrentDevice.State == DeviceService.DeviceState.Connected)
+			// Connected, or connected and read (Activity), restores the last remembered page; an
+			// empty value means nothing has been shown yet, so ConnectView is the start page.
+			if (DeviceManager.GetInstance().CurrentDevice.State == DeviceService.DeviceState.Connected ||
+				DeviceManager.GetInstance().CurrentDevice.State == DeviceService.DeviceState.Activity)
 			{
 				if (_currentView == string.Empty)
 				{
@@ -79,7 +80,8 @@ namespace iCareFone.View._360Care
 		{
 			// Only pages reached while connected are remembered; navigating while not connected
 			// resets the remembered page to ConnectView so the next connection starts there.
-			if (DeviceManager.GetInstance().CurrentDevice.State == DeviceService.DeviceState.Connected)
+			if (DeviceManager.GetInstance().CurrentDevice.State == DeviceService.DeviceState.Connected ||
+				DeviceManager.GetInstance().CurrentDevice.State == DeviceService.DeviceState.Activity)
 			{
 				this._currentView = this._360CareMainFrame.Source.OriginalString;
 			}
