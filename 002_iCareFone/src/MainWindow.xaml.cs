@@ -110,12 +110,13 @@ namespace iCareFone
         }
 
         /// <summary>
-        /// Public entry point so other views can open a flyout by its x:Name. It shares the toggle
-        /// rule, so calling it on an open flyout closes it.
+        /// Public entry point so other views can open a flyout by its x:Name. It closes the others
+        /// and leaves the named one open, also when it already was.
         /// </summary>
         public void OpenFlyout(string name)
         {
             ToggleFlyout(name);
+            ((Flyout)FindName(name)).IsOpen = true;
         }
 
         /// <summary>
