@@ -32,7 +32,8 @@ namespace iCareFone.Controls
 
         #region Properties
         /// <summary>
-        /// Percentage of the storage in use; setting it currently has no visible effect.
+        /// The storage in use as the used arc's sweep in degrees; DeviceInfoViewModel gives it
+        /// negative, so the arc runs counterclockwise from the top.
         /// </summary>
         public double UsedStoragePercent
         {
@@ -132,6 +133,8 @@ namespace iCareFone.Controls
         }
         private static void UsedStoragePercentChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs e)
         {
+            StoragePieControl control = (StoragePieControl)dependencyObject;
+            control.arc_used.EndAngle = (double)e.NewValue;
         }
         private static void UsedStorageChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs e)
         {

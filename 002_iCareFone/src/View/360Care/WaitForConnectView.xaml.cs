@@ -53,6 +53,16 @@ namespace iCareFone.View._360Care
                     }
                 }
             };
+
+            // A phone that already waits for trust when the page opens gets the trust dialog too:
+            // its change of state came before this page.
+            this.Loaded += (sender, e) =>
+            {
+                if (iCareFone.Manager.DeviceManager.GetInstance().CurrentDevice.State == DeviceService.DeviceState.WaitingForTrust)
+                {
+                    iCareFone.ViewModel.ViewModelLocator.GetInstance().DeviceInfo.DeviceStateChangedAction(DeviceService.DeviceState.WaitingForTrust);
+                }
+            };
 		}
 
         private void btn_unConnectNotify_Click(object sender, RoutedEventArgs e)

@@ -65,7 +65,8 @@ namespace iCareFone.View._360Care
 			}
 			else if (DeviceManager.GetInstance().CurrentDevice.State == DeviceService.DeviceState.Disconnected ||
 				DeviceManager.GetInstance().CurrentDevice.State == DeviceService.DeviceState.Unknown ||
-				DeviceManager.GetInstance().CurrentDevice.State == DeviceService.DeviceState.Inited)
+				DeviceManager.GetInstance().CurrentDevice.State == DeviceService.DeviceState.Inited ||
+				DeviceManager.GetInstance().CurrentDevice.State == DeviceService.DeviceState.WaitingForTrust)
 			{
 				NavigateLink.Execute(@"View/360Care/WaitForConnectView.xaml|_360CareMainFrame|Down", this._360CareMainFrame);
 			}

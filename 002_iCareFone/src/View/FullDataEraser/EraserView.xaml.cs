@@ -16,6 +16,12 @@ namespace iCareFone.View.FullDataEraser
             // The shared DataEraser view model comes from the locator, so every EraserView
             // instance binds to the same state.
             this.DataContext = ViewModelLocator.GetInstance().DataEraser;
+            // The page is made anew each time it is shown for a phone: unless an erase runs, it
+            // starts again from the Erase screen.
+            if (ViewModelLocator.GetInstance().DataEraser.Mode != EraserMode.Erasing)
+            {
+                ViewModelLocator.GetInstance().DataEraser.Mode = EraserMode.Main;
+            }
         }
 
         private void btn_Erase_Click(object sender, RoutedEventArgs e)
