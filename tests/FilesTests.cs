@@ -39,9 +39,9 @@ namespace Tests
         }
 
         [Fact]
-        public void TwoPhotosAreBackedUpAndDeleted()
+        public void TwoPhotosOfOneNameAreBackedUpAndDeleted()
         {
-            string[] photos = { TestPhone.WriteFile("/DCIM/100APPLE/IMG_9001.JPG", 300), TestPhone.WriteFile("/DCIM/100APPLE/IMG_9002.PNG", 400) };
+            string[] photos = { TestPhone.WriteFile("/DCIM/100APPLE/IMG_9001.JPG", 300), TestPhone.WriteFile("/DCIM/101APPLE/IMG_9001.JPG", 400) };
             string kept = TestPhone.WriteFile("/DCIM/100APPLE/IMG_9003.JPG", 500);
             string folder = FilesBackupManager.GetInstance().DeletePhotosPath;
 
@@ -49,7 +49,7 @@ namespace Tests
 
             Assert.Equal(photos, deleted.ToArray());
             Assert.Equal(300, new FileInfo(BackupOf(folder, photos[0])).Length);
-            Assert.Equal(400, new FileInfo(BackupOf(folder, photos[1])).Length);
+            Assert.Equal(400, new FileInfo(BackupOf(folder, "IMG_9001 (1).JPG")).Length);
             Assert.All(photos, p => Assert.False(TestPhone.Exists(p)));
             Assert.True(TestPhone.Exists(kept));
         }
@@ -154,6 +154,37 @@ namespace Tests
             Assert.Equal("Maps 1/2", overlay);
             Assert.Equal("Notes", Assert.Single(apps.AppInfoList).Info.AppName);
             Assert.False(Directory.Exists(TestPhone.Local("/Applications/Maps")));
+            Assert.True(TestPhone.Exists("/Applications/Notes/Notes.app"));
+        }
+
+        [Fact]
+        public void TheSelectedAppsAreUninstalledOneAfterAnother()
+        {
+            foreach (string app in new[] { "Maps", "Notes", "Clock" })
+            {
+                TestPhone.WriteFile("/Applications/" + app + "/" + app + ".app", 300);
+            }
+            AppsViewModel apps = Scanned(() => new AppsViewModel());
+            apps.AppInfoList.Where(a => a.Info.AppName != "Notes").ToList().ForEach(a => a.IsSelected = true);
+            List<string> names = new List<string>(), places = new List<string>();
+            apps.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == "UninstallTotal")
+                {
+                    names.Add(apps.UninstallAppName);
+                    places.Add(apps.UninstallIndex + "/" + apps.UninstallTotal);
+                }
+            };
+
+            apps.UninstallSelectedAppsCommand.Execute(null);
+            TestPhone.WaitFor(() => !apps.IsUninstalling);
+
+            Assert.Equal(new[] { "1/2", "2/2" }, places);
+            Assert.Equal(new[] { "Clock", "Maps" }, names.OrderBy(n => n));
+            Assert.Equal("Notes", Assert.Single(apps.AppInfoList).Info.AppName);
+            Assert.Equal(0, apps.SelectedCount);
+            Assert.False(Directory.Exists(TestPhone.Local("/Applications/Maps")));
+            Assert.False(Directory.Exists(TestPhone.Local("/Applications/Clock")));
             Assert.True(TestPhone.Exists("/Applications/Notes/Notes.app"));
         }
 

@@ -63,11 +63,16 @@ namespace iCareFone.Manager
         }
 
         /// <summary>
-        /// Copies a phone file into a folder and returns the copy's path.
+        /// Copies a phone file into a folder and returns the copy's path. A name already taken
+        /// there gets a number, as "IMG_0001 (1).JPG", so no copy overwrites another.
         /// </summary>
         public string BackupFile(string phonePath, string folder)
         {
             string localPath = Path.Combine(folder, Path.GetFileName(phonePath));
+            for (int i = 1; File.Exists(localPath); i++)
+            {
+                localPath = Path.Combine(folder, Path.GetFileNameWithoutExtension(phonePath) + " (" + i + ")" + Path.GetExtension(phonePath));
+            }
             DeviceManager.GetInstance().CurrentDevice.CopyFromDevice(phonePath, localPath);
             return localPath;
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
@@ -81,22 +82,53 @@ namespace iCareFone.ViewModel
                 return new RelayCommand(p =>
                 {
                     AppsSelectedItem row = (AppsSelectedItem)p;
-                    UninstallAppName = row.Info.AppName;
-                    UninstallIndex = AppInfoList.IndexOf(row) + 1;
-                    UninstallTotal = AppInfoList.Count;
-                    IsUninstalling = true;
-                    Task.Factory.StartNew(() => DeviceManager.GetInstance().CurrentDevice.UninstallApp(row.Info)).ContinueWith(t =>
-                        DispatcherHelper.CheckBeginInvokeOnUI(() =>
-                        {
-                            if (t.Status == TaskStatus.RanToCompletion)
-                            {
-                                AppInfoList.Remove(row);
-                                UpdateSelectedCount(null, null);
-                            }
-                            IsUninstalling = false;
-                        }));
+                    Uninstall(row, AppInfoList.IndexOf(row) + 1, AppInfoList.Count, () => IsUninstalling = false);
                 });
             }
+        }
+
+        /// <summary>
+        /// Uninstalls the selected apps one after another as UninstallAppCommand does, each shown
+        /// with its place among them and their number.
+        /// </summary>
+        public RelayCommand UninstallSelectedAppsCommand
+        {
+            get
+            {
+                return new RelayCommand(p =>
+                {
+                    List<AppsSelectedItem> chosen = AppInfoList.Where(i => i.IsSelected).ToList();
+                    Action<int> uninstallFrom = null;
+                    uninstallFrom = index =>
+                    {
+                        if (index == chosen.Count)
+                        {
+                            IsUninstalling = false;
+                            return;
+                        }
+                        Uninstall(chosen[index], index + 1, chosen.Count, () => uninstallFrom(index + 1));
+                    };
+                    uninstallFrom(0);
+                });
+            }
+        }
+
+        private void Uninstall(AppsSelectedItem row, int place, int total, Action next)
+        {
+            UninstallAppName = row.Info.AppName;
+            UninstallIndex = place;
+            UninstallTotal = total;
+            IsUninstalling = true;
+            Task.Factory.StartNew(() => DeviceManager.GetInstance().CurrentDevice.UninstallApp(row.Info)).ContinueWith(t =>
+                DispatcherHelper.CheckBeginInvokeOnUI(() =>
+                {
+                    if (t.Status == TaskStatus.RanToCompletion)
+                    {
+                        AppInfoList.Remove(row);
+                        UpdateSelectedCount(null, null);
+                    }
+                    next();
+                }));
         }
 
         private void Load()

@@ -21,6 +21,10 @@ namespace iCareFone.ViewModel
     {
         private static readonly string PreviewFolder = Path.Combine(Path.GetTempPath(), "iCareFone Cleaner");
         private readonly HashSet<PhotosSelectedItem> loadingThumbnails = new HashSet<PhotosSelectedItem>();
+        /// <summary>
+        /// The photos compressed in this run, which are not offered for compression again.
+        /// </summary>
+        private readonly HashSet<string> compressedPaths = new HashSet<string>();
         private CancellationTokenSource cleanSource;
         private Task cleanTask;
         private int compressIndex;
@@ -98,7 +102,8 @@ namespace iCareFone.ViewModel
 
         /// <summary>
         /// Compresses the photos that can be compressed, keeping their originals in
-        /// CompressPhotosPath. ViewType is Compress, then CompressComplete.
+        /// CompressPhotosPath; those compressed are not offered again. ViewType is Compress, then
+        /// CompressComplete.
         /// </summary>
         public RelayCommand CompressPhotoCommand
         {
@@ -168,11 +173,19 @@ namespace iCareFone.ViewModel
             cleanTask = Task.Factory.StartNew(() => clean(photos.Select(i => i.Info.Path).ToList(), token)).ContinueWith(t =>
                 DispatcherHelper.CheckBeginInvokeOnUI(() =>
                 {
-                    if (removeDone && t.Status == TaskStatus.RanToCompletion)
+                    if (t.Status == TaskStatus.RanToCompletion)
                     {
                         foreach (PhotosSelectedItem item in photos.Where(i => t.Result.Contains(i.Info.Path)))
                         {
-                            PhotoList.Remove(item);
+                            if (removeDone)
+                            {
+                                PhotoList.Remove(item);
+                            }
+                            else
+                            {
+                                compressedPaths.Add(item.Info.Path);
+                                item.IsCanCompress = false;
+                            }
                         }
                         UpdateSelectedCount(null, null);
                     }
@@ -186,7 +199,7 @@ namespace iCareFone.ViewModel
             foreach (DeviceService.PhotoInfoWrapper photo in ScanAndCleanManager.GetInstance().Photos)
             {
                 string extension = Path.GetExtension(photo.Name).ToLowerInvariant();
-                PhotosSelectedItem item = new PhotosSelectedItem() { Info = photo, IsCanCompress = extension == ".jpg" || extension == ".jpeg" };
+                PhotosSelectedItem item = new PhotosSelectedItem() { Info = photo, IsCanCompress = (extension == ".jpg" || extension == ".jpeg") && !compressedPaths.Contains(photo.Path) };
                 item.ItemSelectChangedEvent += UpdateSelectedCount;
                 PhotoList.Add(item);
             }

@@ -24,6 +24,11 @@ namespace iCareFone.View._360Care.ScanItemDetailView
 			this.DataContext = ViewModelLocator.GetInstance().Apps;
 
             ViewModelLocator.GetInstance().Apps.SelectedCountChangeEvent += new AppsViewModel.SelectedCountChangedEventHandel(Apps_SelectedCountChangeEvent);
+            // Each visit shows the list with nothing selected, so no app stays selected unseen.
+            foreach (AppsSelectedItem item in ViewModelLocator.GetInstance().Apps.AppInfoList)
+            {
+                item.IsSelected = false;
+            }
 		}
 
         /// <summary>
@@ -118,6 +123,23 @@ namespace iCareFone.View._360Care.ScanItemDetailView
                 }
             }
             
+        }
+
+        /// <summary>
+        /// Uninstalls the selected apps, after the same question as a row's button.
+        /// </summary>
+        private void btn_uninstall_Click(object sender, RoutedEventArgs e)
+        {
+            if (!ViewModelLocator.IsRegisted())
+            {
+                return;
+            }
+
+            string names = string.Join(", ", ViewModelLocator.GetInstance().Apps.AppInfoList.Where(i => i.IsSelected).Select(i => i.Info.AppName));
+            if (MessageDialog.Show(Application.Current.MainWindow, MessageDialogType.QuestionWithYesNoTemplate, "Are you sure you want to remove " + names + " ?") == MessageDialogResult.Yes)
+            {
+                ViewModelLocator.GetInstance().Apps.UninstallSelectedAppsCommand.Execute(null);
+            }
         }
 
         private void Content_Uninstall_info_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)

@@ -20,6 +20,11 @@ namespace iCareFone.View._360Care.ScanItemDetailView
         {
             InitializeComponent();
             this.DataContext = ViewModelLocator.GetInstance().LargeFiles;
+            // Each visit shows the list with nothing selected, so no file stays selected unseen.
+            foreach (var item in ViewModelLocator.GetInstance().LargeFiles.MediaInfoList)
+            {
+                item.IsSelected = false;
+            }
         }
 
         private void btn_back_Click(object sender, RoutedEventArgs e)

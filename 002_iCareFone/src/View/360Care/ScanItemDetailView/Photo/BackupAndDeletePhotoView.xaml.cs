@@ -31,6 +31,11 @@ namespace iCareFone.View._360Care.ScanItemDetailView.Photo
             // The view binds to the shared Photos view model from the locator, the same instance
             // that Btn_Start_Click and the scroll loader use.
             this.DataContext =ViewModelLocator.GetInstance().Photos;
+            // Each visit shows the list with nothing selected, so no photo stays selected unseen.
+            foreach (ScanItemDetailViewModel.PhotosSelectedItem item in ViewModelLocator.GetInstance().Photos.PhotoList)
+            {
+                item.IsSelected = false;
+            }
         }
 
         private void btn_back_Click(object sender, RoutedEventArgs e)
