@@ -1,3 +1,4 @@
+using System.Threading;
 using iCareFone.Manager;
 using Xunit;
 
@@ -52,6 +53,18 @@ namespace Tests
             Assert.Equal(3, user.LimitCount);
             Assert.True(users.IsCurrentUserEffective());
             TestPhone.RestoreDatabase();
+        }
+
+        [Fact]
+        public void ARegisteredTaskRunsAgain()
+        {
+            int runs = 0;
+            TaskManager.GetInstance().Register("count", () => Interlocked.Increment(ref runs));
+            TestPhone.WaitFor(() => runs == 1);
+
+            TaskManager.GetInstance().Run("count");
+
+            TestPhone.WaitFor(() => runs == 2);
         }
     }
 }

@@ -8,6 +8,7 @@ namespace iCareFone.Manager
     {
         public string TaskName { get; set; }
         public Task T { get; set; }
+        public Action Action { get; set; }
     }
 
     /// <summary>
@@ -38,6 +39,7 @@ namespace iCareFone.Manager
                 {
                     TaskInfo newTask = new TaskInfo();
                     newTask.TaskName = name;
+                    newTask.Action = action;
                     newTask.T = Task.Factory.StartNew(action);
                     taskList.Add(newTask);
                 }
@@ -52,9 +54,10 @@ namespace iCareFone.Manager
                 if (t != null)
                 {
                     // A running task is waited on first, so Run blocks the caller until it
-                    // finishes.
+                    // finishes. A task that StartNew made cannot be started again, so the action
+                    // runs as a new task.
                     if (t.T.Status == TaskStatus.Running) { t.T.Wait(); }
-                    if (t.T.Status == TaskStatus.Faulted ||t.T.Status == TaskStatus.RanToCompletion || t.T.Status == TaskStatus.WaitingToRun) { t.T.Start(); }
+                    if (t.T.Status == TaskStatus.Faulted ||t.T.Status == TaskStatus.RanToCompletion || t.T.Status == TaskStatus.WaitingToRun) { t.T = Task.Factory.StartNew(t.Action); }
                 }
             }
         }
