@@ -71,6 +71,7 @@ namespace Tests
 
         [Theory]
         [InlineData("/versions.xml", "1.2.0.0", "")]
+        [InlineData("/versions.xml", "1.10.0.0", "")]
         [InlineData("/versions.xml", "1.0.0.0", "1.2.0.0")]
         [InlineData("/garbage.xml", "1.0.0.0", "")]
         [InlineData(null, "1.0.0.0", "")]

@@ -44,6 +44,17 @@ namespace iCareFone.Manager
             VersionManager.GetInstance().SkipVersion(versionList.VersionList.Last().BuildNumber);
         }
 
+        /// <summary>
+        /// Build numbers compare part by part as numbers, so 1.10.0.0 is above 1.9.0.0. An empty
+        /// or unreadable number ranks below every other.
+        /// </summary>
+        private static int CompareBuild(string a, string b)
+        {
+            System.Version va, vb;
+            System.Version.TryParse(a, out va);
+            System.Version.TryParse(b, out vb);
+            return Comparer<System.Version>.Default.Compare(va, vb);
+        }
 
         public void CheckNewVersion()
         {
@@ -61,12 +72,11 @@ namespace iCareFone.Manager
                     {
                         versionList = DriverInstaller.XmlParser.DeserializeFromXml<Versions>(stream);
                         string buildNo = versionList.VersionList.Last().BuildNumber;
-                        // Build numbers are compared as strings with CompareTo. An update is
-                        // offered only if the newest build is above both the installed version and
-                        // the skipped one.
-                        if (buildNo.CompareTo(VersionManager.GetInstance().CurrentVersion.Version) > 0)
+                        // An update is offered only if the newest build is above both the
+                        // installed version and the skipped one.
+                        if (CompareBuild(buildNo, VersionManager.GetInstance().CurrentVersion.Version) > 0)
                         {
-                            if (buildNo.CompareTo(VersionManager.GetInstance().CurrentVersion.SkipVersion) > 0)
+                            if (CompareBuild(buildNo, VersionManager.GetInstance().CurrentVersion.SkipVersion) > 0)
                             {
                                 if (NewVersionEvent != null)
                                 {
@@ -74,7 +84,7 @@ namespace iCareFone.Manager
                                     // time. Its features come from every listed build newer than
                                     // the installed one, in list order.
                                     Version v = new Manager.Version() { BuildNumber = versionList.VersionList.Last().BuildNumber, BuildTime = versionList.VersionList.Last().BuildTime, Features = new List<string>() };
-                                    List<iCareFone.Manager.Version> matchedVersions = versionList.VersionList.FindAll(p => p.BuildNumber.CompareTo(VersionManager.GetInstance().CurrentVersion.Version) > 0);
+                                    List<iCareFone.Manager.Version> matchedVersions = versionList.VersionList.FindAll(p => CompareBuild(p.BuildNumber, VersionManager.GetInstance().CurrentVersion.Version) > 0);
                                     matchedVersions.ForEach(item =>
                                     {
                                         v.Features.AddRange(item.Features);
