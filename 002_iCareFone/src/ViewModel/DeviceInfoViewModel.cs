@@ -209,11 +209,11 @@ namespace iCareFone.ViewModel
             this.TotalStorage = info.Device.TotalDiskCapacity;
             // Worked example: disk 64 GB, data capacity 56 GB, system capacity 8 GB with 2 GB
             // free, data free 30 GB. That gives System 8, Used 6 + 26 = 32, CanClean 6.4 and
-            // Available 64 - 8 - 32 = 24.
+            // Available 64 - 32 = 32: Used already holds the system partition's used part.
             this.SystemStorage = info.Device.TotalDiskCapacity - info.Device.TotalDataCapacity;
             this.UsedStorage = info.Device.TotalSystemCapacity - info.Device.TotalSystemAvailable + info.Device.TotalDataCapacity - info.Device.TotalDataAvailable;
             this.CanCleanSize = Convert.ToInt64(this.UsedStorage * 0.2);
-            this.Available = this.TotalStorage - this.SystemStorage - this.UsedStorage;
+            this.Available = this.TotalStorage - this.UsedStorage;
             // With Used 16 GB of 64 GB this is -90; a zero TotalStorage makes the division
             // non-finite.
             this.UsedStoragePercent = -Convert.ToDouble(this.UsedStorage) / Convert.ToDouble(this.TotalStorage) * 360;//减号只为了方便，这里不表示360度是负数的实际意义
