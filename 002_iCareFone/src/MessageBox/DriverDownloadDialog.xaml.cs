@@ -16,8 +16,8 @@ namespace iCareFone.MessageBox
             InitializeComponent();
 
             // The downloader and extractor are shared singletons, and this dialog subscribes to
-            // their events. Every handler that touches controls goes through CheckBeginInvokeOnUI
-            // so the update runs on the UI thread.
+            // their events until it closes. Every handler that touches controls goes through
+            // CheckBeginInvokeOnUI so the update runs on the UI thread.
             DriverDownloader.GetInstance().DownloadStarted += new Toqe.Downloader.Business.Contract.Events.DownloadDelegates.DownloadStartedHandler(DriverDownloadDialog_DownloadStarted);
             DriverDownloader.GetInstance().ProgressChangedEvent += new DriverInstaller.ProgressChangeEventHandle(DriverDownloadDialog_ProgressChangedEvent);
             DriverDownloader.GetInstance().DownloadCompleted += new Toqe.Downloader.Business.Contract.Events.DownloadDelegates.DownloadCompletedHandler(DriverDownloadDialog_DownloadCompleted);
@@ -85,13 +85,18 @@ namespace iCareFone.MessageBox
         private void DriverDownloadDialog_Loaded(object sender, RoutedEventArgs e)
         {
             // The download starts when the window loads. Unloading stops it, so closing the dialog
-            // stops the transfer.
+            // stops the transfer and lets go of the shared downloader's and extractor's events.
             DriverDownloader.GetInstance().StartDownload();
         }
 
         private void DriverDownloadDialog_UnLoaded(object sender, RoutedEventArgs e)
         {
             DriverDownloader.GetInstance().StopDownload();
+            DriverDownloader.GetInstance().DownloadStarted -= DriverDownloadDialog_DownloadStarted;
+            DriverDownloader.GetInstance().ProgressChangedEvent -= DriverDownloadDialog_ProgressChangedEvent;
+            DriverDownloader.GetInstance().DownloadCompleted -= DriverDownloadDialog_DownloadCompleted;
+            ExtractDriver.GetInstance().ExtractProgressEvent -= DriverDownloadDialog_ExtractProgressEvent;
+            ExtractDriver.GetInstance().ExtractCompleteEvent -= DriverDownloadDialog_ExtractCompleteEvent;
         }
     }
 }

@@ -24,6 +24,7 @@ namespace iCareFone.MessageBox
             this.timer.Tick += TimerTick;
             // Every second the timer refreshes the position text and the slider.
             this.timer.Interval = TimeSpan.FromSeconds(1);
+            this.Closed += (s, e) => timer.Stop();
             this.Owner = App.Current.MainWindow;
         }
 
@@ -107,7 +108,9 @@ namespace iCareFone.MessageBox
                 // The format is minutes:seconds for position and for duration, and minutes are not
                 // capped at 60. For example, 3725 seconds shows as 62:05.
                 this.ProgressText.Text = string.Format("{0:#00}:{1:#00}/{2:#00}:{3:#00}", (int)(this.mediaElement1.Position.TotalSeconds / 60),this.mediaElement1.Position.Seconds % 60, (int)(this.mediaElement1.NaturalDuration.TimeSpan.TotalSeconds / 60),(int)(this.mediaElement1.NaturalDuration.TimeSpan.TotalSeconds % 60));
+                this.ProgressSlider.ValueChanged -= ProgressSlider_ValueChanged;
                 this.ProgressSlider.Value = this.mediaElement1.Position.TotalSeconds;
+                this.ProgressSlider.ValueChanged += ProgressSlider_ValueChanged;
             }
         }
 
@@ -138,8 +141,8 @@ namespace iCareFone.MessageBox
 
         private void ProgressSlider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            // This handler also runs when code sets the slider Value, as TimerTick does, so each
-            // tick seeks the media to its own position.
+            // TimerTick moves the slider with this handler detached, so playback is not sought
+            // back to its own position every second.
             mediaElement1.Position = TimeSpan.FromSeconds(e.NewValue);
             this.ProgressText.Text = string.Format("{0:#00}:{1:#00}/{2:#00}:{3:#00}", (int)(this.mediaElement1.Position.TotalSeconds / 60), this.mediaElement1.Position.Seconds % 60, (int)(this.mediaElement1.NaturalDuration.TimeSpan.TotalSeconds / 60), (int)(this.mediaElement1.NaturalDuration.TimeSpan.TotalSeconds % 60));
         }

@@ -20,6 +20,8 @@ namespace iCareFone.View._360Care
 			this.InitializeComponent();
 
 			DeviceManager.GetInstance().DeviceModePropertyChanged += new ModeChangeEventHandler(_360CareMainView_DeviceModePropertyChanged);
+			// The menu makes a new view each time it shows 360 Care, so this one lets go when it leaves.
+			this.Unloaded += (sender, e) => DeviceManager.GetInstance().DeviceModePropertyChanged -= _360CareMainView_DeviceModePropertyChanged;
 		}
 
 		/// <summary>

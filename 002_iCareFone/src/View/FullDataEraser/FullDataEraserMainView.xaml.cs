@@ -16,9 +16,10 @@ namespace iCareFone.View.FullDataEraser
         public FullDataEraserMainView()
         {
             InitializeComponent();
-            // This subscribes to the DeviceManager singleton and never unsubscribes, so the
-            // handler runs for as long as that manager holds the view.
+            // This subscribes to the DeviceManager singleton until the view leaves the screen; the
+            // menu makes a new view each time it shows the eraser.
             DeviceManager.GetInstance().DeviceModePropertyChanged += FullDataEraserMainView_DeviceModePropertyChanged;
+            this.Unloaded += (sender, e) => DeviceManager.GetInstance().DeviceModePropertyChanged -= FullDataEraserMainView_DeviceModePropertyChanged;
         }
 
         /// <summary>

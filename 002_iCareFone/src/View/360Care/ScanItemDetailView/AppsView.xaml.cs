@@ -24,6 +24,8 @@ namespace iCareFone.View._360Care.ScanItemDetailView
 			this.DataContext = ViewModelLocator.GetInstance().Apps;
 
             ViewModelLocator.GetInstance().Apps.SelectedCountChangeEvent += new AppsViewModel.SelectedCountChangedEventHandel(Apps_SelectedCountChangeEvent);
+            // Each visit makes a new view, so this one lets go of the shared view model when it leaves.
+            this.Unloaded += (sender, e) => ViewModelLocator.GetInstance().Apps.SelectedCountChangeEvent -= Apps_SelectedCountChangeEvent;
             // Each visit shows the list with nothing selected, so no app stays selected unseen.
             foreach (AppsSelectedItem item in ViewModelLocator.GetInstance().Apps.AppInfoList)
             {
