@@ -9,7 +9,7 @@ namespace DriverInstaller
     {
 
         /// <summary>
-        /// Errors while writing are caught and not reported; an existing file is overwritten.
+        /// Errors while writing reach the caller; an existing file is overwritten.
         /// </summary>
         public static void SerializeToXml<T>(string filePath, T obj)
         {
@@ -23,6 +23,7 @@ namespace DriverInstaller
             }
             catch (Exception)
             {
+                throw;
             }
         }
         public static T DeserializeFromXml<T>(string filePath)

@@ -432,7 +432,7 @@ namespace iCareFone
 
         /// <summary>
         /// Returns at once with 0. The real outcome arrives only through the callback: true when
-        /// the native call returns 0, false for any other code.
+        /// the native call returns 0, false for any other code or when the call throws.
         /// </summary>
         private int SendReport(ReportInfo info, Action<bool, Exception> callback)
         {
@@ -466,8 +466,9 @@ namespace iCareFone
                         callback.Invoke(true, null);
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    callback.Invoke(false, ex);
                 }
                 finally
                 {

@@ -88,6 +88,8 @@ namespace iCareFone.Manager
                 }
             }
 
+            // A folder with no accent dictionary holds no accent.
+            if (uri == null) { return null; }
             iCareFoneAccent accent = new iCareFoneAccent(name, uri.Source, image, accentBrush);
 
             return accent;
@@ -122,21 +124,21 @@ namespace iCareFone.Manager
                     // caller.
                     var childDirPaths = Directory.GetDirectories(dirPath);
                     _accents = new List<iCareFoneAccent>(childDirPaths.Length);
-                    // A failure in one folder ends the loop, and the accents loaded before it are
-                    // kept.
-                    try
+                    // A folder that fails to load, or holds no accent, is skipped, and the other
+                    // folders still load.
+                    foreach (var subPath in childDirPaths)
                     {
-                        foreach (var subPath in childDirPaths)
+                        try
                         {
                             iCareFoneAccent accent = GenerateAccent(subPath);
-                            _accents.Add(accent);
+                            if (accent != null) { _accents.Add(accent); }
                             Console.WriteLine(subPath.ToString());
                         }
-                    }
 
-                    catch (Exception ex)
-                    {
+                        catch (Exception ex)
+                        {
 
+                        }
                     }
 
                     // The first folder's accent becomes current, or null if none loaded.
